@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using BoxCollider.UI.XNA;
-using BoxCollider.UI;
 
 namespace Moon_Taxi
 {

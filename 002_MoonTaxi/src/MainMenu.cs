@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Input;
+using static Moon_Taxi.Input;
 
 namespace Moon_Taxi {
     /// <summary>
@@ -109,6 +109,7 @@ namespace Moon_Taxi {
             } else {
                 optionsOptions.Add("invert y-axis", "Invert Y-Axis: No");
             }
+            optionsOptions.Add("erase save", "Erase Save");
             optionsOptions.Add("back", "Back");
 
             // Initialize options dictionary for the level select menu

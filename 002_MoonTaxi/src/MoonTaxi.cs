@@ -62,7 +62,7 @@ namespace Moon_Taxi
 
             vis = new VisualElementManager(this);
             sceneManager = new SceneManager(this, (CustomGraphicsDeviceManager)graphics);
-            new Camera(this);
+            camera = new Camera(this);
             gui = new guiTools(this);
 
             easyStorageWrapper = new EasyStorageWrapper(this);

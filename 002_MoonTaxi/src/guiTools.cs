@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Input;
 using System.Diagnostics;
-using Microsoft.Xna.Framework.Graphics.PackedVector;
 
 namespace Moon_Taxi {
     public class guiTools {

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using System;
 using System.Collections.Generic;
-using BoxCollider.UI;
 
 
 namespace Moon_Taxi.Scenes

@@ -10,8 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 
-using Easy.Storage;
-using Easy.Storage.Strategy;
 
 namespace Moon_Taxi.Scenes
 {
@@ -204,7 +202,7 @@ namespace Moon_Taxi.Scenes
 
 					if (ev.type == Input.actions.PAUSE || ev.type == Input.actions.QUIT)
 					{
-						if (game.sceneManager.state != States.START_MENU)
+						if (game.sceneManager.state != SceneManager.states.FADING)
 						{
 							game.vis.activate("menu");
 							m.Initialize();
@@ -246,9 +244,9 @@ namespace Moon_Taxi.Scenes
 						Asteroid asteroid;
 						if ((asteroid = ast.CollisionWithBox(taxi.collisionBox)) != null)
 						{
-							// Only FLOATING asteroids count, so an asteroid already hit does not
+							// Only asteroids in the OK state count, so an asteroid already hit does not
 							// keep draining dust while the boxes still overlap.
-							if (asteroid.state == Asteroid.states.FLOATING)
+							if (asteroid.state == Asteroid.states.OK)
 							{
 								taxi.HitAsteroid(asteroid);
 								int amount = game.config.SettingGroups["ship dust"].Settings["dustLossPerHit"].GetValueAsInt();

@@ -244,7 +244,7 @@ namespace Moon_Taxi.Scenes
                     if (iv.type == Input.actions.SELECT || iv.type == Input.actions.QUIT)
                     {
                         // The menu does not open while the scene manager is in a transition.
-                        if (game.sceneManager.state != SceneManager.states.TRANSITION)
+                        if (game.sceneManager.state != SceneManager.states.FADING)
                         {
                             game.vis.activate("menu");
                             
@@ -313,7 +313,7 @@ namespace Moon_Taxi.Scenes
             
 
             // Captions are hidden during a scene transition and while input is locked.
-            if (game.sceneManager.state != SceneManager.states.TRANSITION)
+            if (game.sceneManager.state != SceneManager.states.FADING)
             {
                 float alpha;
 
