@@ -22,12 +22,12 @@ namespace MoonTaxi.Tests
     {
         public Moon_Taxi.MoonTaxi game;
 
-        public Harness(bool trial = true)
+        public Harness(bool trial = true, string storage = null)
         {
             Keyboard.SetKeys();
             MediaPlayer.Stop();
             Guide.SimulateTrialMode = trial;
-            StorageDevice.RootPath = Path.Combine(Path.GetTempPath(), "moontaxi-tests", Guid.NewGuid().ToString());
+            StorageDevice.RootPath = storage ?? Path.Combine(Path.GetTempPath(), "moontaxi-tests", Guid.NewGuid().ToString());
             game = new Moon_Taxi.MoonTaxi();
             game.Tick();
         }
@@ -110,6 +110,10 @@ namespace MoonTaxi.Tests
         {
             List<string> entries = SpriteBatch.LastFrameText.ToList();
             Assert.Contains(entry, entries);
+            foreach (string e in entries)
+            {
+                Press(Keys.Up);
+            }
             for (int i = 0; i < entries.IndexOf(entry); i++)
             {
                 Press(Keys.Down);
@@ -123,6 +127,17 @@ namespace MoonTaxi.Tests
             Choose("Start Game");
             Until(() => Scene is LevelSelect && Scene.state == SceneBase.states.RUNNING, 5);
             Seconds(2.5f);
+        }
+
+        /// <summary>
+        /// Starts the story on the card shown and flies it to the end of the level.
+        /// </summary>
+        public void PlayLevel()
+        {
+            Press(Keys.Enter);
+            Until(() => Scene is SpaceLevel, 5);
+            Until(() => Scene is EndOfLevel, 60, SteerToWords);
+            Keyboard.SetKeys();
         }
 
         /// <summary>
