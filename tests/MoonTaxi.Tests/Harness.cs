@@ -159,5 +159,27 @@ namespace MoonTaxi.Tests
             }
             Keyboard.SetKeys(keys.ToArray());
         }
+
+        /// <summary>
+        /// A connected pad holding these buttons (D-pad ones included), the left stick at (x, y).
+        /// </summary>
+        public static GamePadState Pad(Buttons buttons = 0, float x = 0, float y = 0)
+        {
+            Func<Buttons, ButtonState> held = b => (buttons & b) != 0 ? ButtonState.Pressed : ButtonState.Released;
+            return new GamePadState(new GamePadThumbSticks(new Microsoft.Xna.Framework.Vector2(x, y), default),
+                new GamePadTriggers(0, 0), new GamePadButtons(buttons),
+                new GamePadDPad(held(Buttons.DPadUp), held(Buttons.DPadDown), held(Buttons.DPadLeft), held(Buttons.DPadRight)));
+        }
+
+        /// <summary>
+        /// Holds the pad's buttons for one frame, then leaves it at rest for a quarter second.
+        /// </summary>
+        public void PressPad(Microsoft.Xna.Framework.PlayerIndex pad, Buttons buttons)
+        {
+            GamePad.SetState(pad, Pad(buttons));
+            game.Tick();
+            GamePad.SetState(pad, Pad());
+            Seconds(0.25f);
+        }
     }
 }

@@ -234,7 +234,11 @@ namespace Microsoft.Xna.Framework.Content
                         break;
                     }
                 }
-                readerTypes[targetType] = found;
+                // Only a reader found is kept: the game's assembly may not be loaded yet.
+                if (found != null)
+                {
+                    readerTypes[targetType] = found;
+                }
                 return found;
             }
         }
