@@ -1,5 +1,5 @@
 // Stand-in for XNA Game Studio 3.1 (Microsoft.Xna.Framework): Curve, CurveKey, CurveKeyCollection and
-// CurveLoopType, computing for real (Hermite interpolation between keys).
+// CurveLoopType, computing for real (Hermite interpolation between keys, whose tangents are 0).
 using System;
 using System.Collections.Generic;
 
@@ -7,11 +7,7 @@ namespace Microsoft.Xna.Framework
 {
     public enum CurveLoopType
     {
-        Constant,
-        Cycle,
-        CycleOffset,
-        Oscillate,
-        Linear
+        Constant
     }
 
     public class CurveKey
@@ -30,11 +26,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public float Value { get; set; }
-
-        // Tangents are per segment (value change over the whole segment), and start at 0.
-        public float TangentIn { get; set; }
-
-        public float TangentOut { get; set; }
     }
 
     public class CurveKeyCollection
@@ -94,39 +85,15 @@ namespace Microsoft.Xna.Framework
             }
             CurveKey first = keys[0];
             CurveKey last = keys[count - 1];
-            if (count == 1)
+
+            // Constant loops hold the end keys' values outside the keys.
+            if (position < first.Position)
             {
                 return first.Value;
             }
-
-            if (position < first.Position)
-            {
-                switch (PreLoop)
-                {
-                    case CurveLoopType.Constant:
-                        return first.Value;
-                    case CurveLoopType.Linear:
-                        return first.Value - EndSlope(first.TangentIn, 0) * (first.Position - position);
-                    default:
-                        throw new NotSupportedException("Curve.PreLoop " + PreLoop + " is not supported by this stand-in.");
-                }
-            }
-
             if (position >= last.Position)
             {
-                if (position == last.Position)
-                {
-                    return last.Value;
-                }
-                switch (PostLoop)
-                {
-                    case CurveLoopType.Constant:
-                        return last.Value;
-                    case CurveLoopType.Linear:
-                        return last.Value + EndSlope(last.TangentOut, count - 2) * (position - last.Position);
-                    default:
-                        throw new NotSupportedException("Curve.PostLoop " + PostLoop + " is not supported by this stand-in.");
-                }
+                return last.Value;
             }
 
             // The last key at or before the position starts the segment, so among keys sharing a
@@ -142,22 +109,8 @@ namespace Microsoft.Xna.Framework
             float t2 = t * t;
             float t3 = t2 * t;
             float h00 = 2f * t3 - 3f * t2 + 1f;
-            float h10 = t3 - 2f * t2 + t;
             float h01 = -2f * t3 + 3f * t2;
-            float h11 = t3 - t2;
-            return h00 * start.Value + h10 * start.TangentOut + h01 * end.Value + h11 * end.TangentIn;
-        }
-
-        // Value change per unit of position at an end key: its per-segment tangent over the length
-        // of the end segment (segment index given); 0 when that segment has no length.
-        private float EndSlope(float tangent, int segment)
-        {
-            float length = keys[segment + 1].Position - keys[segment].Position;
-            if (length == 0f)
-            {
-                return 0f;
-            }
-            return tangent / length;
+            return h00 * start.Value + h01 * end.Value;
         }
     }
 }

@@ -5,8 +5,6 @@ namespace Microsoft.Xna.Framework
 {
     public static class MathHelper
     {
-        public const float Pi = (float)Math.PI;
-        public const float PiOver2 = (float)(Math.PI / 2.0);
         public const float PiOver4 = (float)(Math.PI / 4.0);
         public const float TwoPi = (float)(Math.PI * 2.0);
 
@@ -30,11 +28,6 @@ namespace Microsoft.Xna.Framework
         public static float Max(float value1, float value2)
         {
             return Math.Max(value1, value2);
-        }
-
-        public static float Min(float value1, float value2)
-        {
-            return Math.Min(value1, value2);
         }
     }
 }

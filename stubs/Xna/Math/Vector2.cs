@@ -20,11 +20,6 @@ namespace Microsoft.Xna.Framework
             get { return new Vector2(0f, 0f); }
         }
 
-        public static Vector2 One
-        {
-            get { return new Vector2(1f, 1f); }
-        }
-
         public float Length()
         {
             return (float)Math.Sqrt(X * X + Y * Y);

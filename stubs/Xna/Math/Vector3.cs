@@ -34,11 +34,6 @@ namespace Microsoft.Xna.Framework
             get { return new Vector3(1f, 1f, 1f); }
         }
 
-        public static Vector3 UnitX
-        {
-            get { return new Vector3(1f, 0f, 0f); }
-        }
-
         public static Vector3 UnitY
         {
             get { return new Vector3(0f, 1f, 0f); }
