@@ -123,11 +123,6 @@ namespace Microsoft.Xna.Framework.Input
         {
             return !IsKeyDown(key);
         }
-
-        public Keys[] GetPressedKeys()
-        {
-            return pressed == null ? new Keys[0] : (Keys[])pressed.Clone();
-        }
     }
 
     /// <summary>
