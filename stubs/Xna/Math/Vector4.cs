@@ -1,10 +1,9 @@
 // Stand-in for XNA Game Studio 3.1 (Microsoft.Xna.Framework): Vector4, computing for real.
 using System;
-using System.Globalization;
 
 namespace Microsoft.Xna.Framework
 {
-    public struct Vector4 : IEquatable<Vector4>
+    public struct Vector4
     {
         public float X;
         public float Y;
@@ -35,38 +34,6 @@ namespace Microsoft.Xna.Framework
                 vector.X * matrix.M12 + vector.Y * matrix.M22 + vector.Z * matrix.M32 + vector.W * matrix.M42,
                 vector.X * matrix.M13 + vector.Y * matrix.M23 + vector.Z * matrix.M33 + vector.W * matrix.M43,
                 vector.X * matrix.M14 + vector.Y * matrix.M24 + vector.Z * matrix.M34 + vector.W * matrix.M44);
-        }
-
-        public static bool operator ==(Vector4 a, Vector4 b)
-        {
-            return a.X == b.X && a.Y == b.Y && a.Z == b.Z && a.W == b.W;
-        }
-
-        public static bool operator !=(Vector4 a, Vector4 b)
-        {
-            return !(a == b);
-        }
-
-        public bool Equals(Vector4 other)
-        {
-            return this == other;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Vector4 && this == (Vector4)obj;
-        }
-
-        public override int GetHashCode()
-        {
-            return X.GetHashCode() + Y.GetHashCode() + Z.GetHashCode() + W.GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            return string.Format(culture, "{{X:{0} Y:{1} Z:{2} W:{3}}}",
-                X.ToString(culture), Y.ToString(culture), Z.ToString(culture), W.ToString(culture));
         }
     }
 }
