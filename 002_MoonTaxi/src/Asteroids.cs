@@ -93,8 +93,9 @@ namespace Moon_Taxi
             UpdateValidSpaceBox();
             for (int i = 0; i < maxAsteroidCount; i++)
             {
-                // Random.Next(maxSize) gives sizes 0 to 19, so an asteroid can have size 0.
-                Asteroid asteroid = new Asteroid(game, this, random.Next(maxSize));
+                // Random.Next(1, maxSize) gives sizes 1 to 19; a size of 0 would draw nothing yet
+                // still collide.
+                Asteroid asteroid = new Asteroid(game, this, random.Next(1, maxSize));
                 asteroidList.Add(asteroid);
             }
             UpdateAsteroidCount();

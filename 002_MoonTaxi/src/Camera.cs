@@ -128,7 +128,7 @@ namespace Moon_Taxi
         /// </summary>
         public Vector3 centerOffset = new Vector3(0.0f,0.0f,-100.0f);  // Where to put the camera focal point in 3D space
         /// <summary>
-        /// Only SetFollowDistance writes this. tunnel places the eye from followDistance instead.
+        /// SetFollowDistance writes this and followDistance, which tunnel places the eye from.
         /// </summary>
         public Vector3 desiredFollowDistance = Vector3.Zero; // Where the camera should plan on being
         private Vector3 desiredEye = Vector3.Zero;
@@ -620,6 +620,7 @@ namespace Moon_Taxi
         public void SetFollowDistance(Vector3 distance)
         {
             desiredFollowDistance = distance;
+            followDistance = distance;
         }
 
 
@@ -750,9 +751,9 @@ namespace Moon_Taxi
 
             eye += forward * distance;
             // Eye and center move by the same amount so the view direction stays the same.
-            // ComputeView is not called here, so View stays stale until something else rebuilds
-            // it.
             center += forward * distance;
+
+            ComputeView();
         }
 
     }

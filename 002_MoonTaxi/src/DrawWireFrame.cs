@@ -38,7 +38,10 @@ namespace Moon_Taxi
             basicEffect.DirectionalLight1.DiffuseColor = new Vector3(0.5f, 0.5f, 0.5f);
             basicEffect.DirectionalLight1.Direction = Vector3.Normalize(new Vector3(-1.0f, -1.0f, 1.0f));
             basicEffect.DirectionalLight1.SpecularColor = new Vector3(0.5f, 0.5f, 0.5f);
-            basicEffect.LightingEnabled = true;
+            // The lines carry colours and no normals, so they are drawn in their vertex colour
+            // without lighting.
+            basicEffect.LightingEnabled = false;
+            basicEffect.VertexColorEnabled = true;
         }
 
         /// <summary>

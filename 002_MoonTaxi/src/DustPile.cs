@@ -113,7 +113,7 @@ namespace Moon_Taxi
 
         public void RemoveDust(int quantity)
         {
-            // Changes TargetParticles only, not dustInPile, so Count is not reduced.
+            dustInPile = Math.Max(0, dustInPile - quantity);
             particles.settings.TargetParticles -= quantity;
 
             if (particles.settings.TargetParticles < 0)

@@ -40,10 +40,8 @@ namespace Moon_Taxi {
             spriteFont = content.Load<SpriteFont>("font");
         }
 
-        protected override void UnloadGraphicsContent(bool unloadAllContent) {
-            if (unloadAllContent) {
-                content.Unload();
-            }
+        protected override void UnloadContent() {
+            content.Unload();
         }
 
         public override void Update(GameTime gameTime) {

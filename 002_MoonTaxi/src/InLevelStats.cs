@@ -42,11 +42,12 @@ namespace Moon_Taxi
             int width;
             int height;
 
-            var dm = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
-            width = dm.Width;
-            height = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height;
+            // Project gives pixels in the viewport, which is what the gui percentages are of.
+            Viewport viewport = game.GraphicsDevice.Viewport;
+            width = viewport.Width;
+            height = viewport.Height;
 
-            // A 640 pixel wide display mode is treated as 1280x720 when scaling to percentages.
+            // A 640 pixel wide viewport is treated as 1280x720 when scaling to percentages.
             if (width == 640)
             {
                 width = 1280;

@@ -40,13 +40,13 @@ namespace Moon_Taxi
             PlayerIndex playerIndex = PlayerIndex.One;
             for ( int i = 0; i < 4; i++ )
             {
-                if ( GamePad.GetState(playerIndex).IsConnected == true )
+                GamePadState gamePadState = GamePad.GetState(playerIndex);
+                if ( gamePadState.IsConnected == true )
                 {
-                    readGamePad( gameTime, GamePad.GetState(playerIndex), i );
-                    // This is saved after readGamePad so that edge detection compares against the
-                    // previous frame. It reads the pad again, so it can differ from the state that
-                    // was just handled.
-                    lastGamePadState[i] = GamePad.GetState(playerIndex);
+                    readGamePad( gameTime, gamePadState, i );
+                    // The state just handled is saved after readGamePad, so edge detection
+                    // compares against the previous frame.
+                    lastGamePadState[i] = gamePadState;
                 }
                
                 playerIndex++;

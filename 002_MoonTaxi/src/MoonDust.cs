@@ -56,7 +56,7 @@ namespace Moon_Taxi
             particles.settings.MinRotateSpeed = -1f;
             particles.settings.MaxRotateSpeed = 1f;
             // -1 is left in place until SetTargetNumber changes it. If AdjustParticleEffects runs
-            // first, the pacing it computes from -1 is negative and the intensity goes above 1.
+            // first, it keeps this pacing, and the Color it builds clamps the intensity to 1.
             particles.settings.TargetParticles = -1;
 
             particles.settings.Pacing = System.TimeSpan.FromSeconds( 0.1 );
@@ -119,10 +119,11 @@ namespace Moon_Taxi
 
         private void AdjustParticleEffects()
         {
-            if ( particles.settings.TargetParticles != 0 )
+            if ( particles.settings.TargetParticles > 0 )
             {
                 // Spreads the target count over the lifetime: 10 s with 100 particles gives one
-                // every 0.1 s. The check skips a zero target, which would divide by zero.
+                // every 0.1 s. The check skips a zero target, which would divide by zero, and the
+                // unset -1, which would make the pacing negative.
                 particles.settings.Pacing = System.TimeSpan.FromSeconds( particles.settings.Duration.TotalSeconds / particles.settings.TargetParticles );
             }
 

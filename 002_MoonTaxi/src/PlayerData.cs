@@ -211,11 +211,11 @@ namespace Moon_Taxi
                     // Open the file
                     try
                     {
-                        // A missing save file leaves loadedState unchanged, and any exception
-                        // while reading is swallowed.
+                        // A missing save file leaves loadedState unchanged, and an exception while
+                        // reading marks the load refused. The stream is disposed on either path.
                         if (File.Exists(filename))
                         {
-                            FileStream stream = File.Open(filename, FileMode.Open);
+                            using FileStream stream = File.Open(filename, FileMode.Open);
 
                             // Read the data from the file
                             serializeable = _serializer.Deserialize(stream) as PlayerDataSerializable;
@@ -232,12 +232,14 @@ namespace Moon_Taxi
                             // Close the file
                             stream.Close();
 
-                            // Set only after a successful read. Any other path leaves the earlier
-                            // state in place.
+                            // Set only after a successful read.
                             loadedState = loadedStates.LOADED;
                         }
                     }
-                    catch { }
+                    catch
+                    {
+                        loadedState = loadedStates.LOAD_REFUSED;
+                    }
                 }
             }
         }

@@ -142,13 +142,13 @@ namespace Moon_Taxi
         }
 
         /// <summary>
-        /// Reset rebuilds the settings from config and reloads with the stored ContentManager, so
-        /// LoadContent must have run first.
+        /// Reset rebuilds the settings from config and reloads through LoadContent with the stored
+        /// ContentManager, so LoadContent must have run first.
         /// </summary>
         public void Reset()
         {
             this.InitializeParticles();
-            this.particles.LoadContent(this.content);
+            this.LoadContent(this.content);
             this.AdjustParticleEffects();
         }
 

@@ -70,10 +70,10 @@ namespace Moon_Taxi
                 moonShift = new Vector2(0, 0);
                 // The moon moves at half the background's shift, which gives parallax.
                 moonShift = shift / 2;
-                // The moon is centred using its size times moonZoom. For a 512-wide moon at zoom 1
-                // on a 1280-wide viewport, X = 640 - 256 = 384.
-                moonShift.X += (width / 2 - (moon.Width * moonZoom) / 2);
-                moonShift.Y += (height / 2 - (moon.Height * moonZoom) / 2);
+                // The moon is centred using its size times the draw scale below. For a 512-wide
+                // moon at zoom 1 on a 1440-wide viewport, X = 720 - 512 = 208.
+                moonShift.X += (width / 2 - (moon.Width * moonZoom * width / 720) / 2);
+                moonShift.Y += (height / 2 - (moon.Height * moonZoom * width / 720) / 2);
 
                 // The scale is uniform and depends only on viewport width. At width 720 it equals
                 // moonZoom, and at 1440 it is twice moonZoom.

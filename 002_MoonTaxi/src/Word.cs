@@ -142,20 +142,21 @@ namespace Moon_Taxi {
         public void SetString(String newString) {
             renderString = newString;
 
-            SetCollisionBox();
-
             float letterWidth;
-            // totalLength is in unscaled letter units. For example, "IT" adds 0.7*0.5 + 0.7*0.7 =
+            // totalLength is in unscaled letter units. For example, "IT" gives 0.7*0.5 + 0.7*0.7 =
             // 0.84.
+            totalLength = 0f;
             foreach (char c in renderString) {
                 letterWidth = this.letterWidth;
                 if (letterSpacing.ContainsKey(c.ToString()))
                     letterWidth *= letterSpacing[c.ToString()];
                 totalLength += letterWidth;
             }
+
+            SetCollisionBox();
         }
 
-        private void SetCollisionBox() {
+        public void SetCollisionBox() {
             float centerZ = 6;
             float height = letterHeight * size;
             // The box spans the scaled word length in X, centered on position, and is 12 units

@@ -47,7 +47,7 @@ namespace Moon_Taxi {
         public Vector3 upperBounds;
         public Vector3 lowerBounds;
 
-        Random random;
+        Random random = new Random();
 
         public WordManager(MoonTaxi game) {
             this.game = game;
@@ -159,11 +159,12 @@ namespace Moon_Taxi {
             while (ast.CollisionWithBox(word.collisionBox) != null) {
                 float xsize = (upperBounds.X - lowerBounds.X);
                 float ysize = (upperBounds.Y - lowerBounds.Y);
-                word.movement.position = new Vector3(
-                        (random.Next((int)xsize) + lowerBounds.X),
-                        (random.Next((int)ysize) + lowerBounds.Y),
+                word.Position = new Vector3(
+                        (random.Next((int)xsize) + lowerBounds.X + game.camera.Eye.X),
+                        (random.Next((int)ysize) + lowerBounds.Y + game.camera.Eye.Y),
                         game.camera.Eye.Z - 1200
                         );
+                word.SetCollisionBox();
                 t++;
                 if (t >= MAX) {
                     break;

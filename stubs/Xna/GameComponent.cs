@@ -81,14 +81,9 @@ namespace Microsoft.Xna.Framework
         }
 
         /// <summary>
-        /// Called when the game shuts down; passes on to the 3.1 UnloadGraphicsContent(true).
+        /// Called when the game shuts down.
         /// </summary>
         protected virtual void UnloadContent()
-        {
-            UnloadGraphicsContent(true);
-        }
-
-        protected virtual void UnloadGraphicsContent(bool unloadAllContent)
         {
         }
 

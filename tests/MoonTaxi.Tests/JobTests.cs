@@ -27,6 +27,11 @@ namespace MoonTaxi.Tests
 
             h.Until(() => h.Scene is Title, 5);
             Assert.Same(h.game.titleSong, MediaPlayer.Queue.ActiveSong);
+            // An asteroid held where the title's first words come in: they are placed clear of it.
+            Asteroid asteroid = h.Vis<Asteroids>("asteroids").asteroidList[0];
+            h.Until(() => h.game.words.wordEntities.Count > 0, 15,
+                () => asteroid.movement.position = h.game.camera.Eye + new Vector3(0, 0, -600));
+            Assert.All(h.game.words.wordEntities, w => Assert.False(w.collisionBox.BoxIntersect(asteroid.collisionBox)));
             h.UntilText("240,000 Miles", 35);
             h.UntilText("A Million Reasons", 15);
             h.UntilText("Press Start", 20);

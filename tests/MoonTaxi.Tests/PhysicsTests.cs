@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Moon_Taxi;
 using Moon_Taxi.Particles;
 using Xunit;
@@ -7,7 +9,8 @@ using Xunit;
 namespace MoonTaxi.Tests
 {
     /// <summary>
-    /// Movement, Curve3D and ParticleManager, stepped with chosen frame lengths.
+    /// Movement, Curve3D, the tunnel camera and the particle systems, stepped with chosen frame
+    /// lengths.
     /// </summary>
     public class PhysicsTests
     {
@@ -119,6 +122,18 @@ namespace MoonTaxi.Tests
             Assert.Equal(new Vector3(1, 2, 3), curve.GetPointOnCurve(0));
         }
 
+        [Fact]
+        public void TunnelCameraSitsAtTheFollowDistanceItIsGiven()
+        {
+            Camera camera = new Harness().game.camera;
+            Movement taxi = new Movement { position = new Vector3(0, 0, -500) };
+            camera.currentMode = Camera.modes.tunnel;
+            camera.SetFollow(taxi);
+            camera.SetFollowDistance(new Vector3(3, 4, 60));
+            camera.Update(Step(1 / 60f));
+            Assert.Equal(new Vector3(3, 4, -440), camera.Eye);
+        }
+
         static ParticleManager Particles(int max, double pacing)
         {
             Harness h = new Harness();
@@ -167,6 +182,19 @@ namespace MoonTaxi.Tests
             Assert.Equal(1, p.ParticleCount);
             p.Update(Step(0.5f));
             Assert.Equal(0, p.ParticleCount);
+        }
+
+        [Fact]
+        public void RocketsResetKeepTheirFireTexture()
+        {
+            Harness h = new Harness();
+            string root = Path.Combine(Path.GetTempPath(), "moontaxi-tests", Guid.NewGuid().ToString());
+            Directory.CreateDirectory(root);
+            File.WriteAllBytes(Path.Combine(root, "fire.xnb"), new byte[0]);
+            File.WriteAllBytes(Path.Combine(root, "ParticleEffectNoFadeOut.xnb"), new byte[0]);
+            Rockets rockets = h.Vis<Rockets>("rockets");
+            rockets.LoadContent(new ContentManager(h.game.Services) { RootDirectory = root });
+            rockets.Reset();
         }
     }
 }

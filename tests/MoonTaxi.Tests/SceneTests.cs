@@ -159,5 +159,26 @@ namespace MoonTaxi.Tests
             h.Seconds(0.5f);
             Assert.Equal(35, pile.Count());
         }
+
+        [Fact]
+        public void AWordSetAgainSpansOnlyItsNewText()
+        {
+            Harness h = new Harness();
+            Word word = new Word(h.game);
+            word.Initialize(null);
+            word.SetString("IT");
+            word.SetString("MOON");
+            word.Update(new GameTime(System.TimeSpan.Zero, System.TimeSpan.FromSeconds(1 / 60.0)));
+            Assert.Equal((0.77f + 3 * 0.7f) * word.size, word.collisionBox.max.X - word.collisionBox.min.X, 3);
+        }
+
+        [Fact]
+        public void DustRemovedFromThePileLowersItsCount()
+        {
+            DustPile pile = new Harness().Vis<DustPile>("dustPile");
+            pile.SetDust(10);
+            pile.RemoveDust(4);
+            Assert.Equal(6, pile.Count());
+        }
     }
 }

@@ -140,6 +140,9 @@ namespace Moon_Taxi.Scenes
 		public override void UnloadContent()
 		{
 			this.storyAudioManager.Stop();
+			soundBank.Dispose();
+			waveBank.Dispose();
+			audioEngine.Dispose();
 		}
 
 

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Microsoft.Xna.Framework.Audio
 {
-    public class AudioEngine
+    public class AudioEngine : IDisposable
     {
         /// <summary>
         /// Needs the XACT settings file (backslashes are folder separators).
@@ -18,9 +18,13 @@ namespace Microsoft.Xna.Framework.Audio
         public void Update()
         {
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class WaveBank
+    public class WaveBank : IDisposable
     {
         public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename)
         {
@@ -30,9 +34,13 @@ namespace Microsoft.Xna.Framework.Audio
             }
             AudioFiles.Require(nonStreamingWaveBankFilename);
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class SoundBank
+    public class SoundBank : IDisposable
     {
         public SoundBank(AudioEngine audioEngine, string filename)
         {
@@ -41,6 +49,10 @@ namespace Microsoft.Xna.Framework.Audio
                 throw new ArgumentNullException("audioEngine");
             }
             AudioFiles.Require(filename);
+        }
+
+        public void Dispose()
+        {
         }
 
         /// <summary>

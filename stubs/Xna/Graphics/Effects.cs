@@ -201,6 +201,8 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public bool LightingEnabled { get; set; }
 
+        public bool VertexColorEnabled { get; set; }
+
         public bool FogEnabled { get; set; }
 
         public float FogStart { get; set; }
