@@ -70,14 +70,14 @@ namespace Moon_Taxi
                 moonShift = new Vector2(0, 0);
                 // The moon moves at half the background's shift, which gives parallax.
                 moonShift = shift / 2;
-                // The moon is centred using its size times the draw scale below. For a 512-wide
-                // moon at zoom 1 on a 1440-wide viewport, X = 720 - 512 = 208.
-                moonShift.X += (width / 2 - (moon.Width * moonZoom * width / 720) / 2);
-                moonShift.Y += (height / 2 - (moon.Height * moonZoom * width / 720) / 2);
-
                 // The scale is uniform and depends only on viewport width. At width 720 it equals
                 // moonZoom, and at 1440 it is twice moonZoom.
                 Vector2 moonScale = new Vector2(moonZoom*width / 720, moonZoom * width / 720);
+                // The moon is centred using its size times that scale. For a 512-wide moon at
+                // zoom 1 on a 1440-wide viewport, X = 720 - 512 = 208.
+                moonShift.X += (width / 2 - (moon.Width * moonScale.X) / 2);
+                moonShift.Y += (height / 2 - (moon.Height * moonScale.Y) / 2);
+
                 // The source rectangle uses moon.Width for both sides, so a square region of the
                 // texture is drawn.
                 spriteBatch.Draw(moon, moonShift, new Rectangle(0, 0, moon.Width, moon.Width), new Color(255, 255, 255, (byte)moonAlpha), 0, new Vector2(), moonScale, SpriteEffects.None, 0);
