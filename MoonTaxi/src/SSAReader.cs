@@ -16,7 +16,7 @@ public class SSAReader : ContentTypeReader<Dictionary<float, string>>
         float numLines = input.ReadSingle();
         for (int i = 0; i < numLines; i++)
         {
-            float timestamp = (float)input.ReadSingle();
+            float timestamp = input.ReadSingle();
             string line = input.ReadString();
             // Add throws ArgumentException when two lines share a timestamp, so the compiled data
             // must hold unique times.

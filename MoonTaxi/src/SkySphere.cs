@@ -94,9 +94,6 @@ namespace Moon_Taxi
 
         public override void Update(GameTime gameTime)
         {
-            float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            
-            MoonTransform = new Matrix();
             MoonTransform = Matrix.Identity;
 
             ///

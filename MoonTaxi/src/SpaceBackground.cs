@@ -49,9 +49,6 @@ namespace Moon_Taxi
         }
         public override void Update(GameTime gameTime)
         {
-
-            float timeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
         }
 
         public override void Draw2D(SpriteBatch spriteBatch, GameTime gameTime)
@@ -59,15 +56,14 @@ namespace Moon_Taxi
             int width = graphics.GraphicsDevice.Viewport.Width;
             int height = graphics.GraphicsDevice.Viewport.Height;
 
-            float alpha = 100;
-            float moonAlpha = 255;
+            byte alpha = 100;
+            byte moonAlpha = 255;
 
             // An alpha of 100 out of 255 leaves the background about 39% opaque.
-            spriteBatch.Draw(image, shift, new Color(255, 255, 255, (byte)alpha));
+            spriteBatch.Draw(image, shift, new Color(255, 255, 255, alpha));
 
             if (showMoon)
             {
-                moonShift = new Vector2(0, 0);
                 // The moon moves at half the background's shift, which gives parallax.
                 moonShift = shift / 2;
                 // The scale is uniform and depends only on viewport width. At width 720 it equals
@@ -80,7 +76,7 @@ namespace Moon_Taxi
 
                 // The source rectangle uses moon.Width for both sides, so a square region of the
                 // texture is drawn.
-                spriteBatch.Draw(moon, moonShift, new Rectangle(0, 0, moon.Width, moon.Width), new Color(255, 255, 255, (byte)moonAlpha), 0, new Vector2(), moonScale, SpriteEffects.None, 0);
+                spriteBatch.Draw(moon, moonShift, new Rectangle(0, 0, moon.Width, moon.Width), new Color(255, 255, 255, moonAlpha), 0, new Vector2(), moonScale, SpriteEffects.None, 0);
             }
         }
 

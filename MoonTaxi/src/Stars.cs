@@ -76,15 +76,6 @@ namespace Moon_Taxi
             starList = new VertexPositionColor[starCount];
             Randomize();
 
-            Color c1 = Color.DarkGray;
-            Color c2 = Color.White;
-            Color c3 = Color.White;
-
-            Vector3 r2 = Vector3.UnitY;
-            c1.ToVector4();
-            c2.ToVector4();
-            c3.ToVector4();
-            
             basicEffect = new BasicEffect(game.GraphicsDevice, null);
             basicEffect.Alpha = 1.0f;
             basicEffect.DiffuseColor = new Vector3(1, 1, 1);

@@ -45,24 +45,24 @@ namespace Moon_Taxi
 		void ReadStoryConfig(string storyName, int requiredDust, int asteroidLimit)
 		{
 			string path = "Content\\stories\\" + storyName + "\\config.ini";
-			ConfigFile story = new ConfigFile(path);
+			ConfigFile storyConfig = new ConfigFile(path);
 
 			StoryDescription sd = new StoryDescription();
 			sd.id = this.count;
 			sd.name = storyName;
 			// A literal "\n" written in the config text becomes a real line break in the title,
 			// description, author and performer.
-			sd.title = story.SettingGroups["details"].Settings["title"].GetValueAsString().Replace("\\n", "\n");
-			sd.description = story.SettingGroups["details"].Settings["description"].GetValueAsString().Replace("\\n", "\n");
-			sd.author = story.SettingGroups["details"].Settings["author"].GetValueAsString().Replace("\\n", "\n");
-			sd.performer = story.SettingGroups["details"].Settings["performer"].GetValueAsString().Replace("\\n", "\n");
+			sd.title = storyConfig.SettingGroups["details"].Settings["title"].GetValueAsString().Replace("\\n", "\n");
+			sd.description = storyConfig.SettingGroups["details"].Settings["description"].GetValueAsString().Replace("\\n", "\n");
+			sd.author = storyConfig.SettingGroups["details"].Settings["author"].GetValueAsString().Replace("\\n", "\n");
+			sd.performer = storyConfig.SettingGroups["details"].Settings["performer"].GetValueAsString().Replace("\\n", "\n");
 			// The same performer setting is also kept as an array, alongside the joined string
 			// above.
-			sd.performers = story.SettingGroups["details"].Settings["performer"].GetValueAsStringArray();
-			sd.length = story.SettingGroups["details"].Settings["length"].GetValueAsString();
+			sd.performers = storyConfig.SettingGroups["details"].Settings["performer"].GetValueAsStringArray();
+			sd.length = storyConfig.SettingGroups["details"].Settings["length"].GetValueAsString();
 			sd.volume = 1.0f;
-			sd.asteroidSeed = story.SettingGroups["details"].Settings["asteroidSeed"].GetValueAsInt();
-			sd.wordSeed = story.SettingGroups["details"].Settings["wordSeed"].GetValueAsInt();
+			sd.asteroidSeed = storyConfig.SettingGroups["details"].Settings["asteroidSeed"].GetValueAsInt();
+			sd.wordSeed = storyConfig.SettingGroups["details"].Settings["wordSeed"].GetValueAsInt();
 			sd.requiredDust = requiredDust;
 			sd.asteroidLimit = asteroidLimit;
 			sd.subtitleResource = "stories/" + sd.name + "/" + sd.name + " ssa";
@@ -88,17 +88,14 @@ namespace Moon_Taxi
 			this.stories.Clear();
 			count = 0;
 
-			Setting settingGroup = null;
-			int[] array = null;
 			string groupName = "stories";
 			
 			// Each key of the [stories] group is a story folder name. Its value must hold at least
 			// two ints: first the required dust, then the asteroid limit.
 			foreach (KeyValuePair<string, Setting> kvp in game.config.SettingGroups[groupName].Settings)
 			{
-				settingGroup = game.config.SettingGroups[groupName].Settings[kvp.Key];
-				array = settingGroup.GetValueAsIntArray();
-				ReadStoryConfig(kvp.Key, array[0], array[1]);				
+				int[] values = kvp.Value.GetValueAsIntArray();
+				ReadStoryConfig(kvp.Key, values[0], values[1]);
 			}
 
 			// Totals are rebuilt from scratch after every story is loaded, so calling Initialize

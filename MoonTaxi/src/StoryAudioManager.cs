@@ -29,7 +29,7 @@ namespace Moon_Taxi
 		/// This is not clamped, so it slightly exceeds 1 during the extra second after the song
 		/// ends.
 		/// </summary>
-		public float PercentComplete { get { return (float)elapsedTime / (float)this.storyResource.Duration.TotalSeconds; } }
+		public float PercentComplete { get { return elapsedTime / (float)this.storyResource.Duration.TotalSeconds; } }
 
 		public StoryAudioManager(MoonTaxi game)
 		{

@@ -247,16 +247,16 @@ namespace Moon_Taxi
 
             // The first droppable objects in far-to-near order are skipped until the drop count is
             // used up, so the farthest ones go first.
-            int demo_number = objectDropCount;
+            int dropsLeft = objectDropCount;
             foreach (KeyValuePair<String, float> pair in sorted_renderable_names)
             {
                 if (all_renderables.ContainsKey(pair.Key))
                 {
 
-                    if(demo_number > 0 && all_renderables[pair.Key].canDropForDrawDistance)
+                    if(dropsLeft > 0 && all_renderables[pair.Key].canDropForDrawDistance)
                     {
                         all_renderables[pair.Key].DroppedForDrawDistance();
-                        demo_number--;
+                        dropsLeft--;
                     }
                     else
                     {

@@ -157,12 +157,12 @@ namespace Moon_Taxi {
         }
 
         public void SetCollisionBox() {
-            float centerZ = 6;
+            float halfDepth = 6;
             float height = letterHeight * size;
             // The box spans the scaled word length in X, centered on position, and is 12 units
             // deep in Z around it.
-            Vector3 backBottomLeft = new Vector3(position.X - totalLength / 2f * size, position.Y, position.Z - centerZ);
-            Vector3 frontTopRight = new Vector3(position.X + totalLength / 2f * size, position.Y + height / 2f, position.Z + centerZ);
+            Vector3 backBottomLeft = new Vector3(position.X - totalLength / 2f * size, position.Y, position.Z - halfDepth);
+            Vector3 frontTopRight = new Vector3(position.X + totalLength / 2f * size, position.Y + height / 2f, position.Z + halfDepth);
             collisionBox = new BoxCollider.CollisionBox(backBottomLeft, frontTopRight);
         }
 

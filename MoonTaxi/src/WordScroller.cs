@@ -127,13 +127,11 @@ namespace Moon_Taxi
         {
             game.gui.SetSpriteBatch(spriteBatch);
 
-            Color color = new Color((byte)255, (byte)255, (byte)255, (byte)255);
-            
             foreach (scrollingString s in stringList)
             {
                 // The per-entry alpha is scaled by the fader value, so StartFadeOut dims every
                 // line at once.
-                color = new Color(255, 255, 255, s.alpha * globalAlpha);
+                Color color = new Color(255, 255, 255, s.alpha * globalAlpha);
 
                 game.gui.text(s.text, new Vector2(leftMostPercent, s.position), size, color);
             }

@@ -119,8 +119,7 @@ namespace Moon_Taxi {
             int screenHeight = game.GraphicsDevice.Viewport.Height;
 
             // Example: (50, 25) on a 1280x720 viewport gives (640, 180) pixels.
-            Vector2 rp = new Vector2(percent.X * screenWidth / 100, percent.Y * screenHeight / 100);
-            return rp;
+            return new Vector2(percent.X * screenWidth / 100, percent.Y * screenHeight / 100);
         }
 
 
@@ -133,15 +132,13 @@ namespace Moon_Taxi {
 
             // Example: size 100 on a 960-wide viewport gives 100*960/1920/100 = 0.5, so content
             // scales with the screen relative to 1920x1200.
-            Vector2 rp = new Vector2(percent.X * screenWidth / DEV_WIDTH / 100, percent.Y * screenHeight / DEV_HEIGHT / 100); // This one acts like real percents
-            return rp;
+            return new Vector2(percent.X * screenWidth / DEV_WIDTH / 100, percent.Y * screenHeight / DEV_HEIGHT / 100); // This one acts like real percents
         }
 
 
         // Converts our percent into scale factors
-        public Vector2 zoomPercent2(Vector2 percent) {
-            Vector2 rp = new Vector2(percent.X / 100, percent.Y / 100); // This one acts like real percents
-            return rp;
+        public Vector2 percentToScale(Vector2 percent) {
+            return new Vector2(percent.X / 100, percent.Y / 100); // This one acts like real percents
         }
         public void TextSplash(string text, float duration, Vector2 pos, float size) {
             TextSplash(text, duration, pos, size, Color.White);
@@ -275,8 +272,7 @@ namespace Moon_Taxi {
             fade = new TimedColorFade(fadeInStart, fadeInLength, hold, fadeOutLength);
         }
         public override void Update(GameTime gameTime) {
-            float ds = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            clock += ds;
+            clock += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // Unregisters itself once the fade curve has returned to 0.
             if (clock > fadeInLength + fadeOutLength + hold) {
@@ -286,8 +282,8 @@ namespace Moon_Taxi {
         }
         public override void Draw2D(SpriteBatch spriteBatch, GameTime gameTime) {
             // Color components are turned into 0..1 floats so the curve value can serve as alpha.
-            Color color2 = new Color(color.R / 255f, color.G / 255f, color.B / 255f, fade.Evaluate(clock));
-            game.gui.text(text, pos, size, color2);
+            Color fadedColor = new Color(color.R / 255f, color.G / 255f, color.B / 255f, fade.Evaluate(clock));
+            game.gui.text(text, pos, size, fadedColor);
         }
 
     }
