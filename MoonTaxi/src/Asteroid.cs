@@ -78,7 +78,7 @@ namespace Moon_Taxi
         public void Randomize()
         {
             Asteroids asteroids = (Asteroids)game.vis.all_renderables["asteroids"];
-            movement.position = new Vector3(asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X))) + asteroids.validSpaceBox.min.X, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y))) + asteroids.validSpaceBox.min.Y, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z))) + asteroids.validSpaceBox.min.Z);
+            movement.position = new Vector3(asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X)) + asteroids.validSpaceBox.min.X, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y)) + asteroids.validSpaceBox.min.Y, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z)) + asteroids.validSpaceBox.min.Z);
             state = states.OK;
         }
 
@@ -130,7 +130,7 @@ namespace Moon_Taxi
             // away gives 0.5, so asteroids fade out as they pass the camera.
             if (state != states.HIT && Math.Abs(movement.position.Z - game.camera.Eye.Z) < 100)
             {
-                alpha = (float)(Math.Abs(movement.position.Z - game.camera.Eye.Z)) / 100f;
+                alpha = Math.Abs(movement.position.Z - game.camera.Eye.Z) / 100f;
             }
 
             movement.Update(gameTime);
@@ -138,8 +138,6 @@ namespace Moon_Taxi
             Vector3 min = new Vector3(movement.position.X + collisionBoxMin - size, movement.position.Y + collisionBoxMin - size, movement.position.Z + collisionBoxMin - size);
             Vector3 max = new Vector3(movement.position.X + collisionBoxMax + size, movement.position.Y + collisionBoxMax + size, movement.position.Z + collisionBoxMax + size);
             collisionBox = new BoxCollider.CollisionBox(min, max);
-
-            var cameraMotion = game.camera.Eye - game.camera.lastEye;
 
             // Leaving the box around the camera means the asteroid was left behind, so it is
             // recycled in front.
@@ -158,31 +156,31 @@ namespace Moon_Taxi
         {
             Asteroids asteroids = (Asteroids)game.vis.all_renderables["asteroids"];
             state = states.OK;
-            float t = 0f;
-            float dist = 0f;
-            var intersectionPlane = asteroids.validSpaceBox.RayIntersect(game.camera.lastEye, game.camera.Eye, ref t, ref dist);
+            float tNear = 0f;
+            float tFar = 0f;
+            var intersectionPlane = asteroids.validSpaceBox.RayIntersect(game.camera.lastEye, game.camera.Eye, ref tNear, ref tFar);
 
             // Face codes come from RayIntersect: 5 is min Z, 2 max Z, 0 max X, 3 min X, 1 max Y, 4
             // min Y. Any other result leaves the position as it was.
             switch (intersectionPlane)
             {
                 case (5):
-                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X))) + asteroids.validSpaceBox.min.X, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y))) + asteroids.validSpaceBox.min.Y, asteroids.validSpaceBox.min.Z + 1);
+                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X)) + asteroids.validSpaceBox.min.X, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y)) + asteroids.validSpaceBox.min.Y, asteroids.validSpaceBox.min.Z + 1);
                     break;
                 case (2):
-                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X))) + asteroids.validSpaceBox.min.X, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y))) + asteroids.validSpaceBox.min.Y, asteroids.validSpaceBox.max.Z - 1);
+                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X)) + asteroids.validSpaceBox.min.X, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y)) + asteroids.validSpaceBox.min.Y, asteroids.validSpaceBox.max.Z - 1);
                     break;
                 case (0):
-                    movement.position = new Vector3(asteroids.validSpaceBox.max.X - 1, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y))) + asteroids.validSpaceBox.min.Y, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z))) + asteroids.validSpaceBox.min.Z);
+                    movement.position = new Vector3(asteroids.validSpaceBox.max.X - 1, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y)) + asteroids.validSpaceBox.min.Y, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z)) + asteroids.validSpaceBox.min.Z);
                     break;
                 case (3):
-                    movement.position = new Vector3(asteroids.validSpaceBox.min.X + 1, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y))) + asteroids.validSpaceBox.min.Y, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z))) + asteroids.validSpaceBox.min.Z);
+                    movement.position = new Vector3(asteroids.validSpaceBox.min.X + 1, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Y - asteroids.validSpaceBox.min.Y)) + asteroids.validSpaceBox.min.Y, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z)) + asteroids.validSpaceBox.min.Z);
                     break;
                 case (1):
-                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X))) + asteroids.validSpaceBox.min.X, asteroids.validSpaceBox.max.Y - 1, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z))) + asteroids.validSpaceBox.min.Z);
+                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X)) + asteroids.validSpaceBox.min.X, asteroids.validSpaceBox.max.Y - 1, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z)) + asteroids.validSpaceBox.min.Z);
                     break;
                 case (4):
-                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X))) + asteroids.validSpaceBox.min.X, asteroids.validSpaceBox.min.Y + 1, asteroids.random.Next((int)Math.Floor((double)(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z))) + asteroids.validSpaceBox.min.Z);
+                    movement.position = new Vector3(asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.X - asteroids.validSpaceBox.min.X)) + asteroids.validSpaceBox.min.X, asteroids.validSpaceBox.min.Y + 1, asteroids.random.Next((int)Math.Floor(asteroids.validSpaceBox.max.Z - asteroids.validSpaceBox.min.Z)) + asteroids.validSpaceBox.min.Z);
                     break;
             }
             // Clearing velocity and alpha means the asteroid starts still and fades in from
@@ -204,7 +202,7 @@ namespace Moon_Taxi
             graphics.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
             graphics.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
 
-            ContainmentType culled = ContainmentType.Disjoint;
+            ContainmentType containment = ContainmentType.Disjoint;
 
             BoundingSphere bs = asteroids.model.Meshes[0].BoundingSphere;
             bs.Center = bs.Center + movement.position;
@@ -215,9 +213,9 @@ namespace Moon_Taxi
             {
                 game.camera.Update(gameTime);
             }
-            culled = game.camera.Frustum.Contains(bs);
+            containment = game.camera.Frustum.Contains(bs);
 
-            if (culled != ContainmentType.Disjoint)
+            if (containment != ContainmentType.Disjoint)
             {
                 foreach (ModelMesh mesh in asteroids.model.Meshes)
                 {

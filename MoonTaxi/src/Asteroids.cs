@@ -125,7 +125,7 @@ namespace Moon_Taxi
                 return;
             }
             float rampUp = (elapsedTime - suspendAsteroidsTime) / rampUpTime;
-            asteroidCount = (int)Math.Ceiling((double)(AsteroidLimit * rampUp));
+            asteroidCount = (int)Math.Ceiling(AsteroidLimit * rampUp);
             if (asteroidCount > AsteroidLimit)
             {
                 asteroidCount = AsteroidLimit;
@@ -211,13 +211,11 @@ namespace Moon_Taxi
         /// </summary>
         public Asteroid CollisionWithBox(BoxCollider.CollisionBox box)
         {
-            Asteroid collider;
             foreach (Asteroid asteroid in asteroidList)
             {
                 if (asteroid.isActivated && asteroid.collisionBox.BoxIntersect(box))
                 {
-                    collider = asteroid;
-                    return collider;
+                    return asteroid;
                 }
             }
             return null;

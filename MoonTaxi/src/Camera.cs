@@ -341,10 +341,7 @@ namespace Moon_Taxi
         public void Update(GameTime gameTime)
         {
 
-
-            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
-            // Update sceneManager.graphics State (Clipping should be updated here?)
+            // Update graphics State (Clipping should be updated here?)
             Frustum = new BoundingFrustum(view * projection);
 
             // The last values are saved before the current mode changes Eye and Center, so they
@@ -496,9 +493,6 @@ namespace Moon_Taxi
 
         private void tunnel(GameTime gameTime)
         {     
-
-            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
             if (movementToFollow != null)
             {
 
@@ -556,7 +550,7 @@ namespace Moon_Taxi
 
             // The damping factor is 1 minus the frame time; at 60 fps each axis of velocity keeps
             // about 98 percent. A frame longer than one second makes it zero or negative.
-            float damping = 1 - (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float dampingFactor = 1 - (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             Vector3 nudgeTotalForce = 
                 nudgeForce +
@@ -573,9 +567,9 @@ namespace Moon_Taxi
             nudgeForce = Vector3.Zero;
             nudgeCenteringForce = new Vector3(-nudgeOffset.X, -nudgeOffset.Y, -nudgeOffset.Z);
 
-            nudgeVelocity.X *= damping;
-            nudgeVelocity.Y *= damping;
-            nudgeVelocity.Z *= damping;
+            nudgeVelocity.X *= dampingFactor;
+            nudgeVelocity.Y *= dampingFactor;
+            nudgeVelocity.Z *= dampingFactor;
 
             if (Math.Abs(nudgeOffset.X) > nudgeMax.X)
             {

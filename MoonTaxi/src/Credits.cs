@@ -74,11 +74,9 @@ namespace Moon_Taxi {
             scroller.Rate = 2f;
             scroller.Loop = true;
 
-            int i;
-
             // Stories are initialized before Count so the list is filled.
             game.stories.Initialize();
-            for (i = 0; i < game.stories.Count(); i++){
+            for (int i = 0; i < game.stories.Count(); i++){
                 StoryDescription story = game.stories.getStory(i);
 
                 scroller.QueueString("\"" + story.title + "\"");

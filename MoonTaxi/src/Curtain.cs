@@ -84,8 +84,6 @@ namespace Moon_Taxi
 
         public override void Update(GameTime gameTime)
         {
-            float timeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
             switch (this.state)
             {
                 case states.FADING_TO_BLACK:

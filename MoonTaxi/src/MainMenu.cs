@@ -292,8 +292,7 @@ namespace Moon_Taxi {
                     game.playerData.Erase();
                     state = states.RESUMING;
                     game.sceneManager.input.ReleaseLock("main menu");
-                    // Switch goes from LEVEL_SELECT back to TITLE, opposite of the "start" path,
-                    // judging by the argument order used there.
+                    // Switch(to, from): back to the title from level select.
                     game.sceneManager.Switch(SceneManager.sceneTypes.TITLE, SceneManager.sceneTypes.LEVEL_SELECT);
 
                     DustPile dustPile = (DustPile)game.vis.all_renderables["dustPile"];
@@ -587,8 +586,8 @@ namespace Moon_Taxi {
         /// </summary>
         public override void Draw2D(SpriteBatch spriteBatch, GameTime gameTime) {
             game.gui.SetSpriteBatch(spriteBatch);
-            Color color1 = new Color(255, 255, 255, 100);
-            Color color2 = new Color(255, 255, 255, 255);
+            Color unselectedColor = new Color(255, 255, 255, 100);
+            Color selectedColor = new Color(255, 255, 255, 255);
             // Render the options
             int count = 0;
             if (state != states.RESUMING) {
@@ -596,9 +595,9 @@ namespace Moon_Taxi {
                     if (cursor == count) {
                         // Rows are 8% of screen height apart starting at 50%, so with 5 entries
                         // they sit at 50, 58, 66, 74 and 82%.
-                        game.gui.text(tuple.Value, new Vector2(leftEdgePercent, count * 8 + 50), 90, color2);
+                        game.gui.text(tuple.Value, new Vector2(leftEdgePercent, count * 8 + 50), 90, selectedColor);
                     } else {
-                        game.gui.text(tuple.Value, new Vector2(leftEdgePercent, count * 8 + 50), 90, color1);
+                        game.gui.text(tuple.Value, new Vector2(leftEdgePercent, count * 8 + 50), 90, unselectedColor);
                     }
                     count += 1;
                 }
