@@ -73,7 +73,6 @@ namespace Moon_Taxi
 
         public void UserInput(GameTime gameTime, Input input)
         {
-            float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
         }
 
         Vector3 RandomPointOnCircle()

@@ -37,7 +37,7 @@ namespace Moon_Taxi
         private Vector2 GetTaxiPosPercent2D()
         {
 
-            Vector2 myvec = new Vector2();
+            Vector2 screenPercent = new Vector2();
             Taxi taxi = ((Taxi)game.vis.all_renderables["taxi"]);
             int width;
             int height;
@@ -61,7 +61,7 @@ namespace Moon_Taxi
                 Matrix.Invert(Matrix.Identity));
             
 
-            Vector3 Proj = game.GraphicsDevice.Viewport.Project(
+            Vector3 projected = game.GraphicsDevice.Viewport.Project(
                 new Vector3( transformedVector.X, transformedVector.Y, transformedVector.Z),
                 game.camera.Projection,
                 game.camera.View,
@@ -69,10 +69,10 @@ namespace Moon_Taxi
             // The projected pixel position is turned into a percent of the screen size; for
             // example X 640 on a 1280 wide screen gives 50. Y is moved up by 4 percent so the text
             // sits above the taxi.
-            myvec.X = (100f * (Proj.X / (float)width));
-            myvec.Y = (100f * (Proj.Y / (float)height)) - 4 ;
+            screenPercent.X = (100f * (projected.X / width));
+            screenPercent.Y = (100f * (projected.Y / height)) - 4 ;
 
-            return myvec;
+            return screenPercent;
         }
 
 

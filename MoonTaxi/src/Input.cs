@@ -143,8 +143,7 @@ namespace Moon_Taxi
 
         public void NoteAction(actions action, float quantity)
         {
-            // The 0 converts to PlayerIndex.One, so this overload always reports the first player.
-            NoteAction(action, quantity, 0);
+            NoteAction(action, quantity, PlayerIndex.One);
         }
 
         /// <summary>

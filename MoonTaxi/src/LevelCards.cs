@@ -61,8 +61,6 @@ namespace Moon_Taxi
 
         public override void Update(GameTime gameTime)
         {
-            double seconds = gameTime.ElapsedGameTime.TotalSeconds;
-
             switch (fadeState)
             {
                 case states.START:
@@ -81,14 +79,11 @@ namespace Moon_Taxi
 
         public override void Draw2D(SpriteBatch spriteBatch, GameTime gameTime)
         {
-            int width = game.GraphicsDevice.Viewport.Width;
-            int height = game.GraphicsDevice.Viewport.Height;
-
             // The cursor must be a valid story index, because nothing here clamps it.
             StoryDescription story = game.stories.getStory(cursor);
             DustPile pile = (DustPile)(game.vis.all_renderables["dustPile"]);
 
-            int calculatedLineLength = 0;
+            int titleLineCount = 0;
             int splitSize = 6;
             int s = 0;
 
@@ -106,10 +101,10 @@ namespace Moon_Taxi
                 game.gui.image(arrowTexture, new Vector2(6.2f, 40), 100, new Color(255, 255, 255, cardFader.Evaluate(gameTime) * cardRestingAlpha), SpriteEffects.FlipHorizontally); //left
 
             //2: Title, author, performers
-            calculatedLineLength = game.gui.text(story.title, new Vector2(12, 12), 60, new Color(255, 255, 255, cardFader.Evaluate(gameTime)));//title
+            titleLineCount = game.gui.text(story.title, new Vector2(12, 12), 60, new Color(255, 255, 255, cardFader.Evaluate(gameTime)));//title
             // Everything below the title moves down by 6 units per title line. A title that wraps
             // to 2 lines pushes the author down by 12.
-            s = calculatedLineLength * splitSize;
+            s = titleLineCount * splitSize;
 
             game.gui.text("By " + story.author, new Vector2(12, 12 + s), 45, new Color(255, 255, 255, cardFader.Evaluate(gameTime))); //author
             game.gui.text("Performed by ", new Vector2(12, 18 + s), 45, new Color(255, 255, 255, cardFader.Evaluate(gameTime))); //performers

@@ -69,8 +69,6 @@ namespace Moon_Taxi
 
         public void UserInput( GameTime gameTime, Input input )
         {
-            float timePassed = ( float ) gameTime.ElapsedGameTime.TotalSeconds;
-
             foreach ( Input.InputEvent action in input.inputEvents )
             {
                 switch ( action.type )

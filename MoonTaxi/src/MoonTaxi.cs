@@ -17,7 +17,7 @@ namespace Moon_Taxi
     /// </summary>
     public class MoonTaxi : Microsoft.Xna.Framework.Game
     {
-        GraphicsDeviceManager graphics;
+        CustomGraphicsDeviceManager graphics;
         SpriteBatch spriteBatch;
         public Camera camera;
         public SceneManager sceneManager;
@@ -43,9 +43,7 @@ namespace Moon_Taxi
             // is created.
             graphics = new CustomGraphicsDeviceManager(this);
 
-            CustomGraphicsDeviceManager customGraphics = (CustomGraphicsDeviceManager)graphics;
-
-            customGraphics.SetBestAvailableForXBOX();
+            graphics.SetBestAvailableForXBOX();
 
             // Loaded before the managers because scenes and stories read their settings from this
             // file.
@@ -61,7 +59,7 @@ namespace Moon_Taxi
 
 
             vis = new VisualElementManager(this);
-            sceneManager = new SceneManager(this, (CustomGraphicsDeviceManager)graphics);
+            sceneManager = new SceneManager(this, graphics);
             camera = new Camera(this);
             gui = new guiTools(this);
 
