@@ -96,45 +96,45 @@ namespace Moon_Taxi
 
         public void SwitchToTitle()
         {
-            Scenes.SceneBase TScene = new Scenes.Title(game, graphics);
-            TScene.Initialize();
-            TScene.LoadContent(game.Content);
-            TScene.state = Scenes.SceneBase.states.STARTING;
-            scene = TScene;
+            Scenes.SceneBase title = new Scenes.Title(game, graphics);
+            title.Initialize();
+            title.LoadContent(game.Content);
+            title.state = Scenes.SceneBase.states.STARTING;
+            scene = title;
         }
         public void SwitchToZalvetro()
         {
-            Scenes.SceneBase PScene = new Scenes.Zalvetro(game, graphics);
-            PScene.Initialize();
-            PScene.LoadContent(game.Content);
-            scene = PScene;
+            Scenes.SceneBase zalvetro = new Scenes.Zalvetro(game, graphics);
+            zalvetro.Initialize();
+            zalvetro.LoadContent(game.Content);
+            scene = zalvetro;
         }
         public void SwitchToSpaceLevel()
         {
             // The music is stopped here, so whatever scene comes next has to start its own.
             MediaPlayer.Stop();
-            Scenes.SceneBase SpaceScene = new Scenes.SpaceLevel(game, graphics);
-            SpaceScene.Initialize();
-            SpaceScene.LoadContent(game.Content);
-            SpaceScene.state = Scenes.SceneBase.states.STARTING;
-            scene = SpaceScene;
+            Scenes.SceneBase spaceLevel = new Scenes.SpaceLevel(game, graphics);
+            spaceLevel.Initialize();
+            spaceLevel.LoadContent(game.Content);
+            spaceLevel.state = Scenes.SceneBase.states.STARTING;
+            scene = spaceLevel;
         }
         public void SwitchToLevelSelect()
         {
-            Scenes.SceneBase LevelSelect = new Scenes.LevelSelect(game, graphics);
-            LevelSelect.Initialize();
-            LevelSelect.LoadContent(game.Content);
-            LevelSelect.state = Scenes.SceneBase.states.STARTING;
-            scene = LevelSelect;
+            Scenes.SceneBase levelSelect = new Scenes.LevelSelect(game, graphics);
+            levelSelect.Initialize();
+            levelSelect.LoadContent(game.Content);
+            levelSelect.state = Scenes.SceneBase.states.STARTING;
+            scene = levelSelect;
         }
         public void SwitchToEndOfLevel()
         {
             MediaPlayer.Stop();
-            Scenes.SceneBase EndScene = new Scenes.EndOfLevel(game, graphics);
-            EndScene.Initialize();
-            EndScene.LoadContent(game.Content);
-            EndScene.state = Scenes.SceneBase.states.STARTING;
-            scene = EndScene;
+            Scenes.SceneBase endOfLevel = new Scenes.EndOfLevel(game, graphics);
+            endOfLevel.Initialize();
+            endOfLevel.LoadContent(game.Content);
+            endOfLevel.state = Scenes.SceneBase.states.STARTING;
+            scene = endOfLevel;
         }
         public void Switch(sceneTypes to, sceneTypes from)
         {
@@ -165,11 +165,11 @@ namespace Moon_Taxi
                     {
                         // From the end of a level the switch happens at once with no fade, which
                         // LevelSelect then detects through lastScene.
-                        Scenes.SceneBase LevelSelect = new Scenes.LevelSelect(game, graphics);
-                        LevelSelect.Initialize();
-                        LevelSelect.LoadContent(game.Content);
-                        LevelSelect.state = Scenes.SceneBase.states.STARTING;
-                        scene = LevelSelect;
+                        Scenes.SceneBase levelSelect = new Scenes.LevelSelect(game, graphics);
+                        levelSelect.Initialize();
+                        levelSelect.LoadContent(game.Content);
+                        levelSelect.state = Scenes.SceneBase.states.STARTING;
+                        scene = levelSelect;
                     }
                     break;
             }
@@ -182,8 +182,6 @@ namespace Moon_Taxi
                 fadeElapsed += elapsed;
                 if (fadeElapsed >= fadeLength)
                 {
-                    // This instance is never used; each case builds its own scene.
-                    Scenes.SceneBase end = new Scenes.LevelSelect(game, graphics);
                     switch (pendingSwitch)
                     {
                         case sceneTypes.TITLE:

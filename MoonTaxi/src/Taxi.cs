@@ -271,9 +271,6 @@ namespace Moon_Taxi
 				return;
 
 
-			double elapsed = gameTime.ElapsedGameTime.TotalSeconds;
-
-
 			// Z thrust of zero is refilled from the config "forwardThrust" every frame, so forward
 			// motion resumes whenever thrust is zero.
 			if (this.movement.thrust.Z == 0.0f)
@@ -300,15 +297,14 @@ namespace Moon_Taxi
 
 		private void SetCollisionBox()
 		{
-			// The names do not match the axes: box_y is the Z half-depth and box_z is the full
-			// height, and only half of it is used, above the taxi's Y. Example: at position Y=10
-			// the box spans Y 10 to 14 and Z ±6.
-			float box_x = 4.0f;
-			float box_y = 6.0f;
-			float box_z = 8.0f;
+			// Only half of the height is used, above the taxi's Y. Example: at position Y=10 the box
+			// spans Y 10 to 14 and Z ±6.
+			float halfWidth = 4.0f;
+			float halfDepth = 6.0f;
+			float height = 8.0f;
 
-			Vector3 minimum = new Vector3(this.position.X - box_x, this.position.Y, this.position.Z - box_y);
-			Vector3 maximum = new Vector3(this.position.X + box_x, this.position.Y + box_z / 2, this.position.Z + box_y);
+			Vector3 minimum = new Vector3(this.position.X - halfWidth, this.position.Y, this.position.Z - halfDepth);
+			Vector3 maximum = new Vector3(this.position.X + halfWidth, this.position.Y + height / 2, this.position.Z + halfDepth);
 			this.collisionBox = new BoxCollider.CollisionBox(minimum, maximum);
 		}
 

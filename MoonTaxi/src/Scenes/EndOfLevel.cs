@@ -131,7 +131,6 @@ namespace Moon_Taxi.Scenes
             MoonDust moonDust = (MoonDust)(game.vis.all_renderables["dust"]);
             DustPile pile = (DustPile)(game.vis.all_renderables["dustPile"]);
             WordScroller scroller = (WordScroller)(game.vis.all_renderables["scroller"]);
-            _ = (Asteroids)(game.vis.all_renderables["asteroids"]);
 
             switch (state)
             {
@@ -229,8 +228,6 @@ namespace Moon_Taxi.Scenes
 
         public override void Draw2D(SpriteBatch spriteBatch, GameTime gameTime)
         {
-            int width = graphics.GraphicsDevice.Viewport.Width;
-            int height = graphics.GraphicsDevice.Viewport.Height;
 
             DustPile pile = (DustPile)(game.vis.all_renderables["dustPile"]);
 

@@ -41,8 +41,6 @@ namespace Moon_Taxi.Scenes
 
         public override void LoadContent(ContentManager Content)
         {
-            DustPile dp = (DustPile)game.vis.all_renderables["dustPile"];
-            MoonDust md = (MoonDust)game.vis.all_renderables["dust"];
             levelCards.LoadContent(Content);
         }
 
@@ -62,7 +60,6 @@ namespace Moon_Taxi.Scenes
             game.stories.Initialize();
             levelCards.Initialize();
             endingTimer = 0.0f;
-            MoonDust dust = (MoonDust)game.vis.all_renderables["dust"];
             Taxi taxi = (Taxi)game.vis.all_renderables["taxi"];
             DustPile dp = (DustPile)game.vis.all_renderables["dustPile"];
             SkySphere sky = (SkySphere)game.vis.all_renderables["sky"];
@@ -131,7 +128,6 @@ namespace Moon_Taxi.Scenes
         {
             DustPile dp = (DustPile)game.vis.all_renderables["dustPile"];
             Taxi taxi = (Taxi)game.vis.all_renderables["taxi"];
-            MoonDust dust = (MoonDust)game.vis.all_renderables["dust"];
             Curtain curt = (Curtain)game.vis.all_renderables["curtain"];
 
             float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;

@@ -65,15 +65,14 @@ namespace Moon_Taxi.Scenes
 			Taxi         taxi    = (Taxi)game.vis.all_renderables["taxi"];
 			MoonDust     dust    = (MoonDust)game.vis.all_renderables["dust"];
 			Asteroids    ast     = (Asteroids)game.vis.all_renderables["asteroids"];
-			SkySphere    s       = (SkySphere)game.vis.all_renderables["sky"];
-			InLevelCredits c     = (InLevelCredits)game.vis.all_renderables["levelCredits"];
-			Curtain        fader = (Curtain)game.vis.all_renderables["curtain"];
+			SkySphere    sky     = (SkySphere)game.vis.all_renderables["sky"];
+			InLevelCredits levelCredits = (InLevelCredits)game.vis.all_renderables["levelCredits"];
 			Stars          stars = (Stars)game.vis.all_renderables["stars"];
 
 			
 			
 			
-			c.ResetClock();
+			levelCredits.ResetClock();
 			dust.Reset();
 			taxi.Reset();
 			game.words.Reset();
@@ -100,7 +99,7 @@ namespace Moon_Taxi.Scenes
 
 			game.words.Initialize();
 
-			s.SetMoonPercent(0.0f);
+			sky.SetMoonPercent(0.0f);
 
 			ast.Randomize(game.stories.getCurrentStory().asteroidSeed);
 			if (game.stories.getCurrentStory().id == 0)
@@ -151,8 +150,8 @@ namespace Moon_Taxi.Scenes
 			Taxi         taxi = (Taxi)game.vis.all_renderables["taxi"];
 			MoonDust     dust = (MoonDust)game.vis.all_renderables["dust"];
 			Asteroids     ast = (Asteroids)game.vis.all_renderables["asteroids"];
-			SkySphere       s = (SkySphere)game.vis.all_renderables["sky"];
-			Curtain    fader = (Curtain)game.vis.all_renderables["curtain"];
+			SkySphere     sky = (SkySphere)game.vis.all_renderables["sky"];
+			Curtain   curtain = (Curtain)game.vis.all_renderables["curtain"];
 			InLevelStats hud = (InLevelStats)game.vis.all_renderables["levelStats"];
 
 			audioEngine.Update();
@@ -166,16 +165,16 @@ namespace Moon_Taxi.Scenes
 			{
 				case states.STARTING:
 					this.state = states.RUNNING;
-					fader.FadeFromBlack(game.config.SettingGroups["space level"].Settings["fadeIn"].GetValueAsFloat(), gameTime);
+					curtain.FadeFromBlack(game.config.SettingGroups["space level"].Settings["fadeIn"].GetValueAsFloat(), gameTime);
 					break;
 
 				case states.ENDING:
 					this.endingTimer += elapsed;
 
 					// if nearing the end, start fading to black
-					if (this.endingTimer >= (this.levelEndTime - this.levelEndFadeTime) && fader.state == Curtain.states.CLEAR)
+					if (this.endingTimer >= (this.levelEndTime - this.levelEndFadeTime) && curtain.state == Curtain.states.CLEAR)
 					{
-						fader.FadeToBlack(this.levelEndFadeTime, gameTime);
+						curtain.FadeToBlack(this.levelEndFadeTime, gameTime);
 					}
 
 					if (this.endingTimer >= this.levelEndTime)
@@ -235,7 +234,7 @@ namespace Moon_Taxi.Scenes
 
 			// Cubing the progress keeps the moon small for most of the story. For example, halfway
 			// through the song the moon is at 12.5%.
-			s.SetMoonPercent(this.storyAudioManager.PercentComplete * this.storyAudioManager.PercentComplete * this.storyAudioManager.PercentComplete );
+			sky.SetMoonPercent(this.storyAudioManager.PercentComplete * this.storyAudioManager.PercentComplete * this.storyAudioManager.PercentComplete );
 
 			if (!game.paused)
 			{
@@ -329,13 +328,13 @@ namespace Moon_Taxi.Scenes
 				}
 			}
 
-			InLevelCredits c;
+			InLevelCredits levelCredits;
 			// A requiredDust of -1 marks the story that wins the game. The credits flag is set
 			// once 345 seconds of narration have passed.
 			if (game.stories.getCurrentStory().requiredDust == -1 && this.storyAudioManager.ElapsedTime >= 345.0f)
 			{
-				c = (InLevelCredits)game.vis.all_renderables["levelCredits"];
-				c.wonGame = true;
+				levelCredits = (InLevelCredits)game.vis.all_renderables["levelCredits"];
+				levelCredits.wonGame = true;
 			}
 
 			game.camera.Update(gameTime);

@@ -105,7 +105,6 @@ namespace Moon_Taxi.Scenes
             wd.time = 73;
             wd.id = 6;
             game.words.wordDescriptions.Add(wd);
-            wd = new WordManager.wordDescription();
 
         }
 
@@ -152,10 +151,6 @@ namespace Moon_Taxi.Scenes
             float redPlanetCenter = 2000.0f;
             float moonCenter = 22.0f;
             float logoVisibleTime = 30;
-
-            moonTime = 53;
-            moonCenter = 22;
-            logoVisibleTime = 30;
 
             // Old keys are cleared first, so running the title again does not add a second set of
             // points to the curves.
@@ -300,9 +295,6 @@ namespace Moon_Taxi.Scenes
 
         public override void Draw2D(SpriteBatch spriteBatch, GameTime gameTime)
         {
-            Viewport viewport = graphics.GraphicsDevice.Viewport;
-            int screenWidth = viewport.Width;
-            int screenHeight = graphics.GraphicsDevice.Viewport.Height;
             // SaveState restores the device render state at End, so this 2D pass leaves the 3D
             // settings as they were.
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
@@ -333,8 +325,7 @@ namespace Moon_Taxi.Scenes
                 alpha = textFade3.Evaluate(this.sceneTime);
                 if (alpha > 0 && game.sceneManager.input.IsLocked == false)
                 {
-                    string text = "Press Start";
-                    game.gui.text(text, new Vector2(033, 75), 150, new Color(255, 255, 255, alpha));
+                    game.gui.text("Press Start", new Vector2(033, 75), 150, new Color(255, 255, 255, alpha));
                 }
             }
 
